@@ -880,7 +880,7 @@ namespace ThisWayThatWay
             // StartPos further down.
             int startx = Convert.ToInt32(r.ReadLine());
             int starty = Convert.ToInt32(r.ReadLine());
-            Board b = new Board(dim);
+            Board b = mv == null ? new Board(dim) : new Board(dim, mv);
             // This is set before any cell is created, so cell constructors that read CurBoard see
             // the new board.
             Board.curBoard = b;
@@ -1011,7 +1011,8 @@ namespace ThisWayThatWay
             b.enemies = enemies;
             b.blocks = blocks;
             b.lasers = lasers;
-            ((Player)b.player).Moved_spr = PlayerSelector.getInstance().getChosenPlayer().Textures;
+            if (b.player is Player)
+                ((Player)b.player).Moved_spr = PlayerSelector.getInstance().getChosenPlayer().Textures;
             // Shows the instructions once, on a level with instructions, while nothing in its
             // group has been beaten and the instructions have not been viewed.
             if (level.Instructions >= 0 && level.Group != null &&
@@ -1256,7 +1257,7 @@ namespace ThisWayThatWay
                 movingEnemies.ReleaseMutex();
 
                 string lvlname;
-                if (!preview)
+                if (!preview && !player.Super)
                 {
                     sb.DrawString(this.font, "Group " + level.Group.Name,
                         fontPos - new Vector2(0, 25), Color.Black);

@@ -18,7 +18,10 @@ namespace ThisWayThatWay
         Board board;
         SpriteFont font;
         Vector2 fontPos;
-        private Level currentLevel;
+        private Level currentLevel
+        {
+            get { return new Level { Filename = "level" + levelIndex }; }
+        }
         int levelIndex = 1;
         private Enemy currenemy;
 
@@ -36,6 +39,7 @@ namespace ThisWayThatWay
         {
             Occupant o = new Occupant();
             o.Super = true;
+            board = Board.read_level(currentLevel, o);
             base.Initialize();
         }
 
@@ -45,6 +49,8 @@ namespace ThisWayThatWay
             font = Content.Load<SpriteFont>("myfont");
 
             fontPos = new Vector2(graphics.GraphicsDevice.Viewport.Width - 100, graphics.GraphicsDevice.Viewport.Height/4);
+            Board.SafeArea = graphics.GraphicsDevice.Viewport.TitleSafeArea;
+            board.LoadContent(Content, new Vector2(graphics.GraphicsDevice.Viewport.Height, (float)graphics.GraphicsDevice.Viewport.Height));
 
         }
 

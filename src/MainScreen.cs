@@ -75,7 +75,7 @@ namespace ThisWayThatWay
 		/// </summary>
 		public void LoadContent(ContentManager Content, Viewport screen)
 		{
-            string filepath = Path.Combine(StorageContainer.TitleLocation, "Content\\PlayerSelector.xml");
+            string filepath = Path.Combine(StorageContainer.TitleLocation, "Content/PlayerSelector.xml");
             credits_spr = Content.Load<Texture2D>(credits_asset);
             FileStream fs = File.OpenRead(filepath);
             XmlSerializer serializer = new XmlSerializer(typeof(PlayerSelector));
@@ -84,7 +84,7 @@ namespace ThisWayThatWay
             fs.Close();
             playerSelector.Load(Content);
 
-            filepath = Path.Combine(StorageContainer.TitleLocation, "Content\\InstructionsSelector.xml");
+            filepath = Path.Combine(StorageContainer.TitleLocation, "Content/InstructionsSelector.xml");
             fs = File.OpenRead(filepath);
             serializer = new XmlSerializer(typeof(InstructionsSelector));
             instructionsSelector = (InstructionsSelector)serializer.Deserialize(fs);
@@ -107,7 +107,7 @@ namespace ThisWayThatWay
 		/// </summary>
 		private void loadOriginal()
 		{
-            string path = Guide.IsTrialMode ? "Content\\TrialLevels.xml" : "Content\\LevelSelector.xml";
+            string path = Guide.IsTrialMode ? "Content/TrialLevels.xml" : "Content/LevelSelector.xml";
             string filepath = Path.Combine(StorageContainer.TitleLocation, path);
             FileStream fs = File.OpenRead(filepath);
             XmlSerializer serializer = new XmlSerializer(typeof(LevelSelector));

@@ -8,6 +8,14 @@ namespace ThisWayThatWay
         /// </summary>
         static void Main(string[] args)
         {
+            if (args.Length > 0 && args[0] == "editor")
+            {
+                using (LevelEditor editor = new LevelEditor())
+                {
+                    editor.Run();
+                }
+                return;
+            }
             using (ThisWayThatWay game = new ThisWayThatWay())
             {
                 game.Run();
