@@ -239,10 +239,6 @@ namespace ThisWayThatWay
             for(int c = 0; c < levelGroups.Count; c++){
                 LevelGroup lg = levelGroups[c];
                 
-                // Instructions become available only when this class is unlocked and the group is
-                // unlocked. A negative index means the group has none.
-                if(!clocked && !lg.Locked && lg.Instructions >= 0)InstructionsSelector.getInstance().Instructions[lg.Instructions].Available = true;
-
                 // BeatGroupToUnlock must be a valid index into this class's groups. A group can
                 // never lock again once it is open.
                 if (levelGroups[lg.BeatGroupToUnlock].Beaten() >= lg.BeatLevelsToUnlock)
@@ -252,6 +248,10 @@ namespace ThisWayThatWay
                     if(lg.Locked) LevelSelector.getInstance().LevelsUnlocked = true;
                     lg.Locked = false;
                 }
+
+                // Instructions become available only when this class is unlocked and the group is
+                // unlocked. A negative index means the group has none.
+                if(!clocked && !lg.Locked && lg.Instructions >= 0)InstructionsSelector.getInstance().Instructions[lg.Instructions].Available = true;
             }
         }
         

@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
 using Xunit;
 using static ThisWayThatWay.Tests.Driver;
 
@@ -157,6 +159,75 @@ namespace ThisWayThatWay.Tests
             var frames = Frames(Run(ToMenu + Press("A") + Press("A")));
             Assert.Contains("\"1 / 2\"", frames[2]);
             Assert.Contains("\"8\"", frames[3]);
+        }
+
+        /// <summary>
+        /// The test's own purchase: it leaves trial mode once the game has run a number of updates.
+        /// </summary>
+        class Purchase : GameComponent
+        {
+            int updates;
+
+            public Purchase(Game game, int updates) : base(game) { this.updates = updates; }
+
+            public override void Update(GameTime gameTime)
+            {
+                if (--updates == 0) Guide.SimulateTrialMode = false;
+            }
+        }
+
+        [Fact]
+        public void TrialModeShowsTheTrialListWithoutAPurchasePromptAndLeavingItReloadsTheSave()
+        {
+            ThisWayThatWay game = new ThisWayThatWay();
+            game.Components.Add(new Purchase(game, 12));
+            StringWriter output = new StringWriter();
+            TextReader input = Console.In;
+            TextWriter screen = Console.Out;
+            Console.SetIn(new StringReader(ToMenu + Press("A") + "wait 10\n"));
+            Console.SetOut(output);
+            try
+            {
+                game.Run();
+            }
+            finally
+            {
+                Console.SetIn(input);
+                Console.SetOut(screen);
+                Guide.SimulateTrialMode = true;
+            }
+            var frames = Frames(output.ToString());
+            Assert.Contains("\"Full Game\"", frames[2]);
+            Assert.Contains("\"Advanced\"", Last(output.ToString()));
+            Assert.DoesNotContain("Sprites/UIArt/purchase", output.ToString());
+        }
+
+        [Fact]
+        public void TheEditorPlacesTilesLasersCratesAndAnEnemyThenSavesAFileTheGameReads()
+        {
+            string saved = Path.Combine(Home, "Content/Levels/level9.txt");
+            File.Delete(saved);
+            try
+            {
+                string keys = string.Concat(Enumerable.Repeat(Press("Keys.I"), 8)) + string.Concat(new[] {
+                    "Right", "X", "Right", "V", "Right", "M", "Up", "A", "Right", "Q", "Left", "Left", "H", "K",
+                    "Up", "B", "Left", "N", "Up", "Up", "Space", "P", "O", "S", "I", "U" }.Select(k => Press("Keys." + k)));
+                string output = Run(keys, "editor");
+                Assert.Equal(new[] { "5", "0", "0", "fxvmz", "zztae", "zzzzz", "zzzzz", "zzzzc",
+                    "NNNNN", "NNNNN", "NnbNN", "NNNNN", "NNNNN", "UUDD", "NU" }, File.ReadAllLines(saved));
+                Assert.Contains("\"level10\\nPress 'l' to restart level.\" LightGreen", output);
+                Assert.Contains("Sprites/Tiles/crate", Last(output));
+                Assert.Contains("Sprites/Enemies/enemy_front1", Last(output));
+                Assert.Contains("level9", Last(output));
+
+                Board board = Load(new Level { Filename = "level9" });
+                Walk(board, "UUUURRRR");
+                Assert.True(board.PlayerWon());
+            }
+            finally
+            {
+                File.Delete(saved);
+            }
         }
 
         [Fact]
