@@ -146,6 +146,7 @@ namespace ThisWayThatWay.Tests
             string[] results = Regex.Matches(output, "\"(Levels Unlocked!|Character Unlocked!|Congratulations!|Good Job!|Level Finished!|Fantastic!|Oh no! You died!)\"")
                 .Select(m => m.Groups[1].Value).Distinct().ToArray();
             Assert.Equal(new[] { "Levels Unlocked!", "Congratulations!", "Good Job!", "Level Finished!", "Character Unlocked!", "Fantastic!", "Oh no! You died!" }, results);
+            Assert.Matches("Congratulations![^$]*Sprites/star_silver[^$]*Fantastic![^$]*Sprites/star\\s", output);
             Assert.Contains("\"Walls\"", output);
             Assert.Contains("\"Replay Level\" Blue", Last(output));
             Assert.Contains("\"Next Level\"", Last(output));
