@@ -40,7 +40,6 @@ namespace Microsoft.Xna.Framework
         public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
         public override bool Equals(object obj) { return obj is Vector2 && (Vector2)obj == this; }
         public override int GetHashCode() { return X.GetHashCode() ^ Y.GetHashCode(); }
-        public override string ToString() { return "{X:" + X + " Y:" + Y + "}"; }
     }
 
     public struct Rectangle
@@ -86,22 +85,18 @@ namespace Microsoft.Xna.Framework
         public GameTime(TimeSpan totalRealTime, TimeSpan elapsedRealTime, TimeSpan totalGameTime, TimeSpan elapsedGameTime)
         {
             TotalRealTime = totalRealTime;
-            ElapsedRealTime = elapsedRealTime;
             TotalGameTime = totalGameTime;
             ElapsedGameTime = elapsedGameTime;
         }
 
         public TimeSpan TotalRealTime { get; private set; }
-        public TimeSpan ElapsedRealTime { get; private set; }
         public TimeSpan TotalGameTime { get; private set; }
         public TimeSpan ElapsedGameTime { get; private set; }
     }
 
     public class GameComponent
     {
-        public GameComponent(Game game) { Game = game; }
-
-        public Game Game { get; private set; }
+        public GameComponent(Game game) { }
 
         public virtual void Initialize() { }
 
