@@ -38,8 +38,9 @@ namespace Microsoft.Xna.Framework.Content
         public T Load<T>(string assetName)
         {
             string name = assetName.Replace('\\', '/');
+            string key = typeof(T).Name + ":" + name;
             object asset;
-            if (loaded.TryGetValue(typeof(T).Name + ":" + name, out asset)) return (T)asset;
+            if (loaded.TryGetValue(key, out asset)) return (T)asset;
             string path = Path.Combine(AppContext.BaseDirectory, RootDirectory, name);
             if (typeof(T) == typeof(Texture2D))
             {
@@ -61,7 +62,7 @@ namespace Microsoft.Xna.Framework.Content
                 asset = new Song(name, WaveDuration(Read(path + ".wav", assetName)));
             else
                 throw new ContentLoadException("No reader for " + typeof(T).Name + " " + assetName);
-            loaded[typeof(T).Name + ":" + name] = asset;
+            loaded[key] = asset;
             return (T)asset;
         }
 

@@ -138,7 +138,6 @@ namespace Microsoft.Xna.Framework
 
         public void Run()
         {
-            if (graphicsDeviceManager == null) graphicsDeviceManager = new GraphicsDeviceManager(this);
             GraphicsDevice = new GraphicsDevice(graphicsDeviceManager.PreferredBackBufferWidth,
                 graphicsDeviceManager.PreferredBackBufferHeight);
             graphicsDeviceManager.GraphicsDevice = GraphicsDevice;
