@@ -767,7 +767,7 @@ namespace ThisWayThatWay
                 }
             }
             if (startpos != null &&
-                (startpos.X >= BOARDWIDTH || startpos.Y >= BOARDWIDTH))
+                (startpos.X >= w || startpos.Y >= w))
             {
                 startpos = null;
             }

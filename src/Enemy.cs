@@ -72,7 +72,8 @@ namespace ThisWayThatWay
 
         /// <summary>
         /// A closed loop (net offset zero) is kept as is. An open path gets its reverse appended:
-        /// "RRU" becomes R,R,U,D,L,L, so the enemy walks back to where it started.
+        /// "RRU" becomes R,R,U,D,L,L, so the enemy walks back to where it started. An empty path
+        /// stays undefined, so the enemy stands still.
         /// </summary>
         public void endPath()
         {
@@ -86,7 +87,7 @@ namespace ThisWayThatWay
                 }
                 path.AddRange(tpath);
             }
-            pathDefined = true;
+            pathDefined = path.Count > 0;
         }
         public override CDirection next_move(GameTime gameTime)
         {
@@ -185,8 +186,8 @@ namespace ThisWayThatWay
         }
 
         /// <summary>
-        /// Unknown characters are skipped; endPath always runs, so even an empty string marks the
-        /// path as defined.
+        /// Unknown characters are skipped; endPath always runs, and an empty string leaves the
+        /// path undefined.
         /// </summary>
         public void loadPath(String spath)
         {

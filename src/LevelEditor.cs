@@ -231,8 +231,9 @@ namespace ThisWayThatWay
                 board.scale_board(board.Width - 1);
                 board.LoadContent(Content, new Vector2(graphics.GraphicsDevice.Viewport.Height, (float)graphics.GraphicsDevice.Viewport.Height));
             }
-            else if (currentKeyboardState.IsKeyDown(Keys.S) && !previousKeyboardState.IsKeyDown(Keys.S))
+            else if (currentKeyboardState.IsKeyDown(Keys.S) && !previousKeyboardState.IsKeyDown(Keys.S) && board.StartPos != null)
             {
+                // A start cut off by O is dropped, so nothing is saved until F places another.
                 board.write_level(levelIndex);
             }
             else if (currentKeyboardState.IsKeyDown(Keys.D) && !previousKeyboardState.IsKeyDown(Keys.D))

@@ -139,8 +139,9 @@ namespace ThisWayThatWay
                 catch
                 {
                     loadOriginal();
-                    // Returns before levelSelector.Load, so after a container failure the shipped
-                    // levels are deserialized but never loaded.
+                    // No container was opened, so the shipped levels are loaded here and no save
+                    // file is looked for.
+                    levelSelector.Load(content);
                     return;
                 }
                 // The file name must match the one saveData writes, or saved progress is never

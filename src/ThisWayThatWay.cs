@@ -106,7 +106,7 @@ namespace ThisWayThatWay
         {
             // The same handler serves both SignedIn and SignedOut. When the gamer for the chosen
             // pad changes, the save is loaded again and the view goes back to the main screen.
-            if (playerIndex > PlayerIndex.One) gamer = Gamer.SignedInGamers[playerIndex];
+            if (playerIndex >= PlayerIndex.One) gamer = Gamer.SignedInGamers[playerIndex];
             if(gamer != prevGamer){
                 mainScreen.loadSave(storageDevice, Content);
                 onMainScreen = true;
@@ -321,7 +321,7 @@ namespace ThisWayThatWay
                     {
                         mainScreen.escape();
                     }
-                    else if (gamePadState.IsButtonDown(Buttons.X) && previousGamePadState.IsButtonDown(Buttons.X))
+                    else if (gamePadState.IsButtonDown(Buttons.X) && previousGamePadState.IsButtonUp(Buttons.X))
                     {
                         mainScreen.X();
                     }
@@ -377,7 +377,7 @@ namespace ThisWayThatWay
                     {
                         board.start();
                     }
-                    else if (gamePadState.IsButtonDown(Buttons.X) && !previousGamePadState.IsButtonUp(Buttons.X))
+                    else if (gamePadState.IsButtonDown(Buttons.X) && previousGamePadState.IsButtonUp(Buttons.X))
                     {
                         //Used in instructions
                         board.endInstr();

@@ -58,7 +58,7 @@ namespace ThisWayThatWay.Tests
         public void LearnToPlayOpensOnlyUnlockedTutorialsAndStepsThroughTheirPanels()
         {
             string output = Run(ToMenu + Press("DPadDown") + Press("A") + Press("DPadDown") + Press("A") + "wait 50\n"
-                + Press("A") + Press("B") + "X\nX\n\n" + Press("B"));
+                + Press("A") + Press("B") + Press("X") + Press("B"));
             var frames = Frames(output);
             Assert.Contains("\"Moving\" Blue", frames[3]);
             Assert.Contains("\"Crates and Holes\" (0,0,0,100)", frames[3]);
@@ -160,6 +160,11 @@ namespace ThisWayThatWay.Tests
             var frames = Frames(Run(ToMenu + Press("A") + Press("A")));
             Assert.Contains("\"1 / 2\"", frames[2]);
             Assert.Contains("\"8\"", frames[3]);
+
+            ForgetSaves();
+            Directory.CreateDirectory(Path.Combine(Home, "SavedGames"));
+            File.WriteAllText(Path.Combine(Home, "SavedGames/ThisWayThatWay"), "");
+            Assert.Contains("\"0 / 2\"", Frames(Run(ToMenu + Press("A") + Press("A")))[2]);
         }
 
         /// <summary>
@@ -224,6 +229,11 @@ namespace ThisWayThatWay.Tests
                 Board board = Load(new Level { Filename = "level9" });
                 Walk(board, "UUUURRRR");
                 Assert.True(board.PlayerWon());
+
+                string[] corner = { "3", "2", "2", "zzz", "zzz", "zzf", "NNN", "NNN", "NNN" };
+                File.WriteAllLines(saved, corner);
+                Run(string.Concat(Enumerable.Repeat(Press("Keys.I"), 8)) + Press("Keys.O") + Press("Keys.S"), "editor");
+                Assert.Equal(corner, File.ReadAllLines(saved));
             }
             finally
             {
