@@ -215,7 +215,8 @@ namespace ThisWayThatWay.Tests
             File.Delete(saved);
             try
             {
-                string keys = string.Concat(Enumerable.Repeat(Press("Keys.I"), 8)) + string.Concat(new[] {
+                string toLevel9 = string.Concat(Enumerable.Repeat(Press("Keys.I"), 8));
+                string keys = toLevel9 + string.Concat(new[] {
                     "Right", "X", "Right", "V", "Right", "M", "Up", "A", "Right", "Q", "Left", "Left", "H", "K",
                     "Up", "B", "Left", "N", "Up", "Up", "Space", "P", "O", "S", "I", "U" }.Select(k => Press("Keys." + k)));
                 string output = Run(keys, "editor");
@@ -232,7 +233,7 @@ namespace ThisWayThatWay.Tests
 
                 string[] corner = { "3", "2", "2", "zzz", "zzz", "zzf", "NNN", "NNN", "NNN" };
                 File.WriteAllLines(saved, corner);
-                Run(string.Concat(Enumerable.Repeat(Press("Keys.I"), 8)) + Press("Keys.O") + Press("Keys.S"), "editor");
+                Run(toLevel9 + Press("Keys.O") + Press("Keys.S"), "editor");
                 Assert.Equal(corner, File.ReadAllLines(saved));
             }
             finally
