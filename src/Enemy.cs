@@ -91,9 +91,9 @@ namespace ThisWayThatWay
         }
         public override CDirection next_move(GameTime gameTime)
         {
-            // Moves only once the path is defined and the delay i since the last move has passed;
-            // otherwise the base class decides.
-            if (pathDefined && gameTime.TotalRealTime.TotalMilliseconds - lastMoved.TotalMilliseconds >= i)
+            // Moves only once the path is defined and the move delay since the last move has
+            // passed; otherwise the base class decides.
+            if (pathDefined && gameTime.TotalRealTime.TotalMilliseconds - lastMoved.TotalMilliseconds >= moveDelay)
             {
                 cdir = path[cpos];
                 return path[cpos];

@@ -28,7 +28,7 @@ namespace ThisWayThatWay
         {
             get
             {
-                return j;
+                return text_loc;
             }
         }
         
@@ -69,19 +69,19 @@ namespace ThisWayThatWay
         /// <summary>
         /// Default move duration in milliseconds. Subclasses may override MoveDelay instead.
         /// </summary>
-        protected int i = 750;
+        protected int moveDelay = 750;
         public virtual int MoveDelay
         {
             get
             {
-                return i;
+                return moveDelay;
             }
             set
             {
-                i = value;
+                moveDelay = value;
             }
         }
-        protected string j = "Sprites\\Player\\gooey_front";
+        protected string text_loc = "Sprites\\Player\\gooey_front";
 
         protected bool super = false;
 
@@ -302,7 +302,7 @@ namespace ThisWayThatWay
 
         public virtual char char_rep() { return 'N'; }
 
-        public virtual void LoadContent(ContentManager c, Vector2 pos, Vector2 q)
+        public virtual void LoadContent(ContentManager c, Vector2 pos, Vector2 hpos)
         {
             sprite = c.Load<Texture2D>(Text_loc);
             position = pos;
