@@ -416,9 +416,6 @@ namespace ThisWayThatWay
             (new Player()).setSprite(cm);
             (new Enemy()).setSprite(cm);
 
-            Vector2 wh = new Vector2(board[0, 0].Sprite.Height + 1, 
-                board[0, 0].Sprite.Width + 1);
-
             scaleCell = scaleX;
 
             // Built as (row step, column step) to match get_position. Because scaleX equals scaleY
@@ -738,10 +735,9 @@ namespace ThisWayThatWay
 
         public Occupant new_enemy()
         {
-            Enemy e = new Enemy(get_position(
+            return new Enemy(get_position(
                 player.Cell.X,
                 player.Cell.Y), player.Cell.Copy());
-            return e;
         }
 
         /// <summary>

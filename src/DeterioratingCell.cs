@@ -38,8 +38,6 @@ namespace ThisWayThatWay
         {
             get
             {
-                if (contains != null)
-                    return base.Contains;
                 return base.Contains;
             }
             set

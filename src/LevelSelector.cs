@@ -297,7 +297,7 @@ namespace ThisWayThatWay
                 else
                     drawTab(spriteBatch, pos, lvlclass.Name);
 
-                pos += new Vector2(tabTexture.Width+15, 0); ;
+                pos += new Vector2(tabTexture.Width+15, 0);
             }
             pos.X += 5;
 

@@ -106,11 +106,11 @@ namespace ThisWayThatWay
                 moved[dir] = true;
                 lastMove = dir;
 
-                bool j = true;
+                bool allUsed = true;
 
                 foreach (bool b in moved)
-                    j = j && b;
-                if (j)
+                    allUsed = allUsed && b;
+                if (allUsed)
                 {
                     for (int i = 0; i < 4; i++)
                     {
@@ -238,8 +238,6 @@ namespace ThisWayThatWay
             // The cross overlay is drawn at board scale, at layer depth 1. Free directions add no
             // overlay, so the black cross shows through.
             sb.Draw(cross_spr, boardBase, null, Color.White, 0, new Vector2(0, 0), ((boardDim * (scale +1)+50) / cross_spr.Width), SpriteEffects.None, 1);
-
-            bool pm = false;
 
             for (int i = 0; i < 4; i++)
             {

@@ -76,7 +76,6 @@ namespace ThisWayThatWay
         /// </summary>
         protected override void Initialize()
         {
-            Occupant player = new Player();
             controllerDetectionScreen = new ControllerDetectionScreen();
             mainScreen = MainScreen.getInstance();
 
