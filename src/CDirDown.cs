@@ -9,7 +9,7 @@ namespace ThisWayThatWay
             : base()
         {
             //The direction is in use, the character is facing down
-            dir = 3;
+            dir = DOWN;
             // The row moves by -1 and the column stays the same, so down goes to a lower row index
             // in this board's coordinates.
             movement = new IntPair(-1, 0);

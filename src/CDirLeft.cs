@@ -7,7 +7,7 @@ namespace ThisWayThatWay
     {
         public CDirLeft()
         {
-            dir = 0;
+            dir = LEFT;
             movement = new IntPair(0, -1);
         }
         public override CDirection reverse()

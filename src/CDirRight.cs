@@ -7,7 +7,7 @@ namespace ThisWayThatWay
     {
         public CDirRight()
         {
-            dir = 1;
+            dir = RIGHT;
              movement = new IntPair(0, 1);
         }
         public override CDirection reverse()

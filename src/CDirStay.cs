@@ -10,7 +10,7 @@ namespace ThisWayThatWay
         public CDirStay() 
         {
             // Code 4 with a (0, 0) offset.
-            dir = 4;
+            dir = STAY;
             movement = new IntPair(0, 0);
         }
 

@@ -7,7 +7,7 @@ namespace ThisWayThatWay
     {
         public CDirUp()
         {
-            dir = 2;
+            dir = UP;
             movement = new IntPair(1,0);
         }
         public override CDirection reverse()

@@ -178,8 +178,8 @@ namespace ThisWayThatWay
                 for (int y = 0; y < 2; y++)
                     sprites[x,y] = c.Load<Texture2D>(text_locs[x,y]);
             }
-            // Starts facing front (index 3, down), and the origin is the sprite centre.
-            eSprite = sprites[3,0];
+            // Starts facing front (down), and the origin is the sprite centre.
+            eSprite = sprites[CDirection.DOWN,0];
             origin = new Vector2((float)(eSprite.Width / 2), (float)(eSprite.Height / 2));
             position = pos;
             destination = pos;

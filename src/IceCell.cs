@@ -61,7 +61,7 @@ namespace ThisWayThatWay
         }
         public override bool affect_occupant(Occupant occ, GameTime gameTime)
         {
-            if (occ.CurrentDir.Direction == 4) //stop
+            if (occ.CurrentDir.Direction == CDirection.STAY)
                 return true;
             if (occ.Moving)
             {

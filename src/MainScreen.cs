@@ -294,7 +294,7 @@ namespace ThisWayThatWay
 						// back on Play. Class selection is turned off and group selection starts
 						// in the first level class, so LevelClasses must not be empty.
 						optionSelected = 0;
-						gameScreen = 1;
+						gameScreen = LEVELS;
 						levelSelector.SelectingClass = false;
 						levelSelector.LevelClasses[0].SelectingGroup = true;
 					}                   
