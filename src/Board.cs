@@ -1214,7 +1214,7 @@ namespace ThisWayThatWay
         {
             // The green backdrop is scaled to cover the cells plus a 25-pixel margin on each side.
             sb.Draw(green_tex, player.BoardBase, null, Color.White, 0, 
-                new Vector2(0, 0), (BOARDWIDTH * (scaleCell+1) + 50) / (float)green_tex.Width, SpriteEffects.None, 1f);
+                new Vector2(0, 0), (BOARDWIDTH * (scaleCell+1) + 50) / green_tex.Width, SpriteEffects.None, 1f);
             for (int i = 0; i < BOARDWIDTH; i++)
             {
                 for (int j = 0; j < BOARDHEIGHT; j++)

@@ -180,7 +180,7 @@ namespace ThisWayThatWay
             }
             // Starts facing front (down), and the origin is the sprite centre.
             eSprite = sprites[CDirection.DOWN,0];
-            origin = new Vector2((float)(eSprite.Width / 2), (float)(eSprite.Height / 2));
+            origin = new Vector2(eSprite.Width / 2, eSprite.Height / 2);
             position = pos;
             destination = pos;
         }

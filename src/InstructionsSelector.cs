@@ -166,7 +166,7 @@ namespace ThisWayThatWay
                         if (instructions[i].Available)
                             color = Color.Black;
                         else
-                            color = new Color((byte)0, (byte)0, (byte)0, (byte)(100));
+                            color = new Color(0, 0, 0, 100);
 
                     spriteBatch.DrawString(LevelSelector.fontM, instructions[i].Name, pos, color);
                     pos.Y += 75;

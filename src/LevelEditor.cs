@@ -50,7 +50,7 @@ namespace ThisWayThatWay
 
             fontPos = new Vector2(graphics.GraphicsDevice.Viewport.Width - 100, graphics.GraphicsDevice.Viewport.Height/4);
             Board.SafeArea = graphics.GraphicsDevice.Viewport.TitleSafeArea;
-            board.LoadContent(Content, new Vector2(graphics.GraphicsDevice.Viewport.Height, (float)graphics.GraphicsDevice.Viewport.Height));
+            board.LoadContent(Content, new Vector2(graphics.GraphicsDevice.Viewport.Height, graphics.GraphicsDevice.Viewport.Height));
 
         }
 
@@ -224,12 +224,12 @@ namespace ThisWayThatWay
                 board.scale_board(board.Width + 1);
                 // Both parts of the size vector are the viewport height, giving a square drawing
                 // area.
-                board.LoadContent(Content, new Vector2(graphics.GraphicsDevice.Viewport.Height, (float)graphics.GraphicsDevice.Viewport.Height));
+                board.LoadContent(Content, new Vector2(graphics.GraphicsDevice.Viewport.Height, graphics.GraphicsDevice.Viewport.Height));
             }
             else if (currentKeyboardState.IsKeyDown(Keys.O) && !previousKeyboardState.IsKeyDown(Keys.O) && board.Width > 1)
             {
                 board.scale_board(board.Width - 1);
-                board.LoadContent(Content, new Vector2(graphics.GraphicsDevice.Viewport.Height, (float)graphics.GraphicsDevice.Viewport.Height));
+                board.LoadContent(Content, new Vector2(graphics.GraphicsDevice.Viewport.Height, graphics.GraphicsDevice.Viewport.Height));
             }
             else if (currentKeyboardState.IsKeyDown(Keys.S) && !previousKeyboardState.IsKeyDown(Keys.S) && board.StartPos != null)
             {
@@ -241,20 +241,20 @@ namespace ThisWayThatWay
                 // The current cursor object is passed into the reloaded board, and content must be
                 // loaded again before the new board is drawn.
                 board = Board.read_level(currentLevel, board.Player);
-                board.LoadContent(Content, new Vector2(graphics.GraphicsDevice.Viewport.Height,(float)graphics.GraphicsDevice.Viewport.Height));
+                board.LoadContent(Content, new Vector2(graphics.GraphicsDevice.Viewport.Height, graphics.GraphicsDevice.Viewport.Height));
             }
             else if (currentKeyboardState.IsKeyDown(Keys.U) && !previousKeyboardState.IsKeyDown(Keys.U))
             {
                 // levelIndex has no bounds check here, so it can drop to zero or below.
                 levelIndex--;
                 board = Board.read_level(currentLevel, board.Player);
-                board.LoadContent(Content, new Vector2(graphics.GraphicsDevice.Viewport.Height, (float)graphics.GraphicsDevice.Viewport.Height));
+                board.LoadContent(Content, new Vector2(graphics.GraphicsDevice.Viewport.Height, graphics.GraphicsDevice.Viewport.Height));
             }
             else if (currentKeyboardState.IsKeyDown(Keys.I) && !previousKeyboardState.IsKeyDown(Keys.I))
             {
                 levelIndex++;
                 board = Board.read_level(currentLevel, board.Player);
-                board.LoadContent(Content, new Vector2(graphics.GraphicsDevice.Viewport.Height, (float)graphics.GraphicsDevice.Viewport.Height));
+                board.LoadContent(Content, new Vector2(graphics.GraphicsDevice.Viewport.Height, graphics.GraphicsDevice.Viewport.Height));
             }
             // The board updates every frame whatever key was pressed, and the previous state is
             // stored only afterwards so the next frame's edge checks compare against this frame.
