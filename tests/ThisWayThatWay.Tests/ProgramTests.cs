@@ -10,11 +10,11 @@ using static ThisWayThatWay.Tests.Driver;
 namespace ThisWayThatWay.Tests
 {
     /// <summary>
-    /// One test for each job of shared/jobs.md, run as a user runs the program.
+    /// What a player or a level maker does, run as a user runs the program.
     /// </summary>
-    public class JobTests
+    public class ProgramTests
     {
-        public JobTests() { ForgetSaves(); }
+        public ProgramTests() { ForgetSaves(); }
 
         [Fact]
         public void ControllerDetectionWaitsForAPressThenShowsTheMainMenu()
